@@ -20,7 +20,11 @@ namespace FLVMerge {
                 FLVFile flvR = new FLVFile(r);
                 uint last=0;
                 while (r.BaseStream.Position < r.BaseStream.Length) {
-                    PreviousTagSize = flvR.ReadBUint32();
+                    uint size = flvR.ReadBUint32();
+                    // No tag's size is 0: a later file's leading size of 0 keeps the last size read.
+                    if(size!=0) {
+                        PreviousTagSize = size;
+                    }
                     FLVFile.Write32(w, PreviousTagSize);
                     if(r.BaseStream.Position<r.BaseStream.Length) {
                         Console.Write("pretag:{0}", PreviousTagSize);
@@ -28,8 +32,8 @@ namespace FLVMerge {
                     }
                     else {
                         w.Flush();
-                        // This back-up makes the next file's first 4 bytes land over the trailing
-                        // size just written.
+                        // This back-up makes the next file's leading size land over the trailing
+                        // size just written, which it keeps.
                         w.BaseStream.Seek(-4, SeekOrigin.Current);
                     }
                 }
@@ -38,6 +42,7 @@ namespace FLVMerge {
             }
             // Writes the last size read as the trailing size of the output.
             FLVFile.Write32(w, PreviousTagSize);
+            w.Close();
         }
     }
 }
