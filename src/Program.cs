@@ -14,7 +14,7 @@ namespace FLVMerge {
                 0x09
                 });
             foreach (string filename in args) {
-                BinaryReader r = new BinaryReader(new FileStream(filename, FileMode.Open));
+                BinaryReader r = new BinaryReader(new FileStream(filename, FileMode.Open, FileAccess.Read));
                 // Assumes every input header is exactly 9 bytes.
                 r.BaseStream.Seek(9, System.IO.SeekOrigin.Begin);
                 FLVFile flvR = new FLVFile(r);
@@ -37,6 +37,7 @@ namespace FLVMerge {
                         w.BaseStream.Seek(-4, SeekOrigin.Current);
                     }
                 }
+                r.Close();
                 // The next file's timestamps start from this file's last timestamp.
                 offset = last;
             }
