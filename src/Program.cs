@@ -16,7 +16,7 @@ namespace FLVMerge {
             foreach (string filename in args) {
                 BinaryReader r = new BinaryReader(new FileStream(filename, FileMode.Open, FileAccess.Read));
                 // Assumes every input header is exactly 9 bytes.
-                r.BaseStream.Seek(9, System.IO.SeekOrigin.Begin);
+                r.BaseStream.Seek(9, SeekOrigin.Begin);
                 FLVFile flvR = new FLVFile(r);
                 uint last=0;
                 while (r.BaseStream.Position < r.BaseStream.Length) {
