@@ -20,9 +20,7 @@ namespace FLVMerge {
     
     
         public void Write8(BinaryWriter bw, uint data) {
-            byte b8;
-            b8=(byte)data;
-            bw.Write(b8);
+            bw.Write((byte)data);
         }
 
         static public void Write32(BinaryWriter bw, uint data) {
